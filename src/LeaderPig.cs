@@ -59,7 +59,7 @@ public class LeaderPig : MonoBehaviourEx {
 	}
 
 	public float GetSpeed() {
-		var ground = GameObject.FindGameObjectWithTag("ground_front").GetComponent<Background>();
+		var ground = GameObject.FindGameObjectWithTag("ground_front").GetComponent<UVSlider>();
 		return ground.GetScrollSpeed().x;
 	}
 

@@ -7,7 +7,6 @@ public class TutorialPanel : MonoBehaviour {
     {
         Debug.Log(Screen.height);
         Debug.Log(Screen.width);
-        // Screen values are read directly; the transform's scale is never assigned here.
         float _ratio = ((float)Screen.height / (float)Screen.width) / 0.5625f;
         float x = transform.localScale.x;
         x = _ratio;
@@ -15,6 +14,7 @@ public class TutorialPanel : MonoBehaviour {
         float _ratio2 = ((float)Screen.height / (float)Screen.width) / 0.5625f;
         float y = transform.localScale.y;
         y = _ratio2;
+        transform.localScale = new Vector3(x, y, transform.localScale.z);
     }
 
     public void PanelUp()

@@ -10,15 +10,14 @@ public class UIRunGameOver : MonoBehaviour{
     {
         GameObject wind = transform.FindChild("wind").gameObject;
         iTweenPath path = wind.GetComponent<iTweenPath>();
-        // The spline is calculated before any nodes are added.
         SplineObject spline = gameObject.AddComponent<SplineObject>();
-        spline.CalculateSpline();
         foreach (Vector3 node in path.nodes)
         {
             // Nodes are moved from path-local positions into world space, plus the configured
             // offset.
             spline.AddNode(node + offset + transform.position);
         }
+        spline.CalculateSpline();
     }
 	
 }

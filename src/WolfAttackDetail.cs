@@ -1,0 +1,9 @@
+using UnityEngine;
+
+[System.Serializable]
+public class WolfAttackDetail
+{
+	public GameObject attackWolfPrefab;
+
+	public Vector3 wolfStartPosition;
+}
