@@ -28,10 +28,6 @@ public class WolfAttackLauncher : MonoBehaviour
 	/// </summary>
 	public void BeginSign()
 	{
-		if (detail == null)
-		{
-			SetPrefabIndex(-1);
-		}
 		GameObject sign = (GameObject)Instantiate(warningSignPrefab);
 		sign.GetComponent<WarningSign>().SetWolfAttackDetail(detail);
 		Destroy(gameObject);

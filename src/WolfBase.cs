@@ -106,7 +106,7 @@ public abstract class WolfBase : MonoBehaviourEx
 
 		if (hpGauge != null)
 		{
-			hpGauge.value = (maxHp > 0) ? (float)hp / (float)maxHp : 0f;
+			hpGauge.value = (float)hp / (float)maxHp;
 		}
 
 		if (wasLive && !IsLive())
