@@ -54,6 +54,7 @@ public class FriendPig : MonoBehaviourEx
 		isJoined = false;
 		isThrown = false;
 		rigidbody2D.gravityScale = 0f;
+		rigidbody2D.velocity = Vector2.zero;
 		gameObject.layer = LayerMask.NameToLayer("FriendPigStay");
 		collider2D.enabled = true;
 		collider2D.isTrigger = true;

@@ -38,10 +38,10 @@ public class PauseReaction : MonoBehaviour {
     private IEnumerator ActCurtainAndRestart()
     {
         int stageIndex = GameObject.FindGameObjectWithTag("GameController").GetComponent<GameController>().GetStageIndex();
-        // Index 4 is the endless run. Its wooden score panel is hidden before the curtain closes.
+        // Index 4 is the endless run. Its wooden score panel, if shown, is hidden before the curtain closes.
         if (stageIndex == 4) {
             GameObject scorePanel = GameObject.FindGameObjectWithTag("wooden_panel");
-            scorePanel.SetActive(false);
+            if (scorePanel != null) { scorePanel.SetActive(false); }
         }
         curtain.CloseCurtain();
         // Gives the curtain one second to close before the scene load.

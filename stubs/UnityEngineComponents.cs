@@ -15,13 +15,12 @@ namespace UnityEngine
 		public float angularVelocity;
 		public float mass = 1f;
 
-		// A force acts for one physics step.
-		public void AddForce(Vector2 force) { velocity += force * (FixedStep / mass); }
+		// A force acts for one physics step; a kinematic body takes no forces and no gravity.
+		public void AddForce(Vector2 force) { if (!isKinematic) { velocity += force * (FixedStep / mass); } }
 
 		internal override void Tick(float deltaTime)
 		{
-			if (isKinematic) { return; }
-			velocity += new Vector2(0, -9.81f) * (gravityScale * deltaTime);
+			if (!isKinematic) { velocity += new Vector2(0, -9.81f) * (gravityScale * deltaTime); }
 			transform.position += (Vector3)(velocity * deltaTime);
 			transform.Rotate(new Vector3(0, 0, angularVelocity * deltaTime));
 		}

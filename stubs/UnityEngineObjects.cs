@@ -169,7 +169,7 @@ namespace UnityEngine
 		internal bool awoken, started;
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return PlayerLoop.StartCoroutine(this, routine); }
-		public void StopCoroutine(IEnumerator routine) { PlayerLoop.StopCoroutines(this, routine); }
+		public void StopCoroutine(IEnumerator routine) { if (routine != null) { PlayerLoop.StopCoroutines(this, routine); } }
 		public void StopAllCoroutines() { PlayerLoop.StopCoroutines(this, null); }
 		public void Invoke(string methodName, float time) { PlayerLoop.Invoke(this, methodName, time); }
 	}
