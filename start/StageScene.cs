@@ -11,7 +11,7 @@ public static class StageScene
 	public static GameObject leader, wolf, ground, pigGauge, wolfGauge, textDrama, curtain, soundManager;
 	public static readonly Dictionary<string, GameObject> select = new Dictionary<string, GameObject>();
 
-	static GameObject Obj(string name, string tag = null, GameObject parent = null, string layer = null)
+	public static GameObject Obj(string name, string tag = null, GameObject parent = null, string layer = null)
 	{
 		var go = new GameObject(name);
 		if (tag != null) { go.tag = tag; }
@@ -21,7 +21,7 @@ public static class StageScene
 	}
 
 	// A component with its serialized fields as name, value pairs.
-	static T Add<T>(GameObject go, params object[] fields) where T : Component
+	public static T Add<T>(GameObject go, params object[] fields) where T : Component
 	{
 		var c = go.GetComponent<T>() ?? go.AddComponent<T>();
 		for (int i = 0; i + 1 < fields.Length; i += 2) { PlayerLoop.Set(c, (string)fields[i], fields[i + 1]); }
@@ -29,7 +29,7 @@ public static class StageScene
 	}
 
 	// A state machine graph: start state, then "from EVENT to" (from "*": any state).
-	static PlayMakerFSM Fsm(GameObject go, string start, params string[] transitions)
+	public static PlayMakerFSM Fsm(GameObject go, string start, params string[] transitions)
 	{
 		var fsm = Add<PlayMakerFSM>(go);
 		fsm.Fsm.StartState = start;
