@@ -3,10 +3,7 @@ using UnityEngine;
 
 public class UIRect : MonoBehaviour
 {
-	public class AnchorPoint
-	{
-		public Transform target;
-	}
+	public class AnchorPoint { }
 
 	public AnchorPoint leftAnchor = new AnchorPoint();
 	public AnchorPoint rightAnchor = new AnchorPoint();

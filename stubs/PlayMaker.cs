@@ -39,8 +39,6 @@ namespace HutongGames.PlayMaker
 			(from == null ? anyState : GetState(from)).transitions[eventName] = to;
 		}
 
-		public void AddGlobalTransition(string eventName, string to) { AddTransition(null, eventName, to); }
-
 		internal FsmState Next(string eventName)
 		{
 			string to;

@@ -7,13 +7,8 @@ public class SkeletonAnimation : MonoBehaviour
 	public string AnimationName = "";
 	public bool loop;
 
-	// The skin and animation now showing, taken from the settings on Reset.
-	public string Skin { get; private set; }
+	// The animation now showing, taken from the settings on Reset.
 	public string Playing { get; private set; }
 
-	public void Reset()
-	{
-		Skin = initialSkinName;
-		Playing = AnimationName;
-	}
+	public void Reset() { Playing = AnimationName; }
 }

@@ -13,10 +13,9 @@ namespace UnityEngine
 		public float gravityScale = 1f;
 		public bool isKinematic;
 		public float angularVelocity;
-		public float mass = 1f;
 
-		// A force acts for one physics step; a kinematic body takes no forces and no gravity.
-		public void AddForce(Vector2 force) { if (!isKinematic) { velocity += force * (FixedStep / mass); } }
+		// A force acts for one physics step on a body of mass 1; a kinematic body takes no forces and no gravity.
+		public void AddForce(Vector2 force) { if (!isKinematic) { velocity += force * FixedStep; } }
 
 		internal override void Tick(float deltaTime)
 		{
@@ -66,7 +65,7 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		[SerializeField] bool isEnabled = true;
-		public Material sharedMaterial;
+		[SerializeField] Material sharedMaterial;
 		bool ownMaterial;
 
 		public bool enabled { get { return isEnabled; } set { isEnabled = value; } }
@@ -99,23 +98,21 @@ namespace UnityEngine
 		public float normalizedTime;
 	}
 
-	// Holds the parameters the scripts set and plays one clip of clipLength seconds on scaled time.
+	// Holds the parameters the scripts set and plays one clip of one second on scaled time.
 	public class Animator : Behaviour
 	{
 		public float speed = 1f;
-		public float clipLength = 1f;
 		float normalizedTime;
 		readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 
 		public void SetBool(string name, bool value) { parameters[name] = value; }
 		public bool GetBool(string name) { object v; return parameters.TryGetValue(name, out v) && (bool)v; }
 		public void SetFloat(string name, float value) { parameters[name] = value; }
-		public float GetFloat(string name) { object v; return parameters.TryGetValue(name, out v) ? (float)v : 0f; }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { normalizedTime = normalizedTime }; }
 
 		internal override void Tick(float deltaTime)
 		{
-			if (enabled) { normalizedTime += deltaTime * speed / clipLength; }
+			if (enabled) { normalizedTime += deltaTime * speed; }
 		}
 	}
 
@@ -155,7 +152,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { PlayerLoop.Write("" + message); }
-		public static void LogWarning(object message) { PlayerLoop.Write("Warning: " + message); }
 		public static void LogError(object message) { PlayerLoop.Write("Error: " + message); }
 	}
 

@@ -40,8 +40,6 @@ namespace UnityEngine
 		[SerializeField] string tagName = "Untagged";
 		[SerializeField] int layerIndex;
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -230,9 +228,9 @@ namespace UnityEngine
 			set { rotation0 = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
 		}
 
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+		public Vector3 eulerAngles { get { return rotation.eulerAngles; } }
 
-		public void Rotate(Vector3 eulers) { rotation0 = rotation0 * Quaternion.Euler(eulers); }
+		public void Rotate(Vector3 eulers) { rotation0 = rotation0 * Quaternion.Euler(eulers.x, eulers.y, eulers.z); }
 
 		public Transform Find(string name)
 		{

@@ -602,6 +602,30 @@ public class RunStageTests : RunStage
 		Assert.Equal(0, flash.speed);
 	}
 
+	[Fact]
+	public void TimeUpTextFreezesGoingBackwardOnlyBeforeItsClipEndsAndEndsTheDrama()
+	{
+		PlayMakerFSM text = null;
+		Scene(() =>
+		{
+			Ctrl("play_forward", "play_forward FINISHED_DRAMA drama_over");
+			text = Fsm(Obj("timeup_text"), "forward", "* BACK backward", "* GO forward");
+			Add<TextDramaTimeup>(text.gameObject);
+		});
+		var animator = text.GetComponent<Animator>();
+		text.SendEvent("BACK");
+		Assert.Equal(0, animator.speed);
+		text.SendEvent("GO");
+		Assert.Equal(1, animator.speed);
+		PlayerLoop.Run(1.1f);
+		text.SendEvent("BACK");
+		Assert.Equal(1, animator.speed);
+		text.gameObject.SendMessage("_SendFinishDramaSignal");
+		PlayerLoop.Frame();
+		Assert.Equal("drama_over", gc.ActiveStateName);
+		Assert.False(text);
+	}
+
 	[Theory]
 	[InlineData("play_forward", 3)]
 	[InlineData("time_up", 0)]
