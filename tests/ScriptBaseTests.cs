@@ -22,7 +22,7 @@ public class ScriptBaseTests : SceneTest
 		PlayerLoop.Build(() =>
 		{
 			var go = Obj("pig");
-			fsm = Fsm(go, "run_right", "run_right TURN run_left");
+			fsm = Fsm(go, "run_right", "run_right TURN run_left", "run_left BACK run_right");
 			probe = Add<Probe>(go);
 		});
 		PlayerLoop.Frame();
@@ -39,8 +39,8 @@ public class ScriptBaseTests : SceneTest
 		PlayerLoop.Run(1.1f);
 		Assert.True(ran);
 
-		probe.SendEevnt("TURN");
-		Assert.Equal("run_left", fsm.ActiveStateName);
+		probe.SendEevnt("BACK");
+		Assert.Equal("run_right", fsm.ActiveStateName);
 
 		MonoBehaviourEx.Pause();
 		int updates = probe.updates;
