@@ -128,9 +128,8 @@ public class GameClock : MonoBehaviour
 
 	void _ChangeAngle()
 	{
-		// Integer division before conversion: 360*7/60 gives 42 exactly, but 360*7/50 truncates to
-		// 50. restTime of zero throws.
-		clockRotationAmount = (360 * currentTime) / restTime;
+		// The hand's share of a full turn, divided as float: 360*7/50 gives 50.4.
+		clockRotationAmount = (360f * currentTime) / restTime;
 		// Capped at one full turn once time runs over.
 		clockRotationAmount = Mathf.Min(360f, clockRotationAmount);
 

@@ -54,7 +54,13 @@ public static class Program
 
 		S.controller.SendEvent("SWIPE_BACK"); // the player swipes left: backward_check
 		if (S.controller.ActiveStateName == "play_backward") { Attack(); }
-		else { TimeUp(); }
+		else
+		{
+			Say("turn refused: controller " + S.controller.ActiveStateName + ", joined " + FriendPig.GetJoinPigCount() + ", attackable " + Controller().IsAttackable());
+			S.controller.SendEvent("FINISHED"); // backward_check's actions are done
+			Say("controller " + S.controller.ActiveStateName);
+		}
+		if (S.controller.ActiveStateName == "play_forward") { TimeUp(); }
 
 		Run(1.05f);
 		Say("level_end: controller " + S.controller.ActiveStateName + ", curtain IsClose " + curtainAnimator.GetBool("IsClose"));
@@ -90,6 +96,12 @@ public static class Program
 		Run(10f, () => S.controller.ActiveStateName != "play_backward");
 		Say("attack over: controller " + S.controller.ActiveStateName + ", wolf " + S.wolfFsm.ActiveStateName + ", wolf HP gauge " + Gauge(S.wolfGauge)
 			+ ", live " + S.wolf.GetComponent<Wolf>().IsLive() + ", herd " + FriendPig.GetJoinPigCount() + ", pig gauge " + Gauge(S.pigGauge));
+		if (S.controller.ActiveStateName == "play_forward") // the herd is used up and the wolf lives
+		{
+			PlayMakerFSM.BroadcastEvent("FORWARD"); // play_forward's action: the forward phase
+			Say("back to forward: leader " + S.leaderFsm.ActiveStateName + ", wolf " + S.wolfFsm.ActiveStateName + ", clock " + S.clock.ActiveStateName);
+			return;
+		}
 		Run(0.55f);
 		Say("win: texts [" + Texts() + "], clock " + S.clock.ActiveStateName + ", leader " + S.leaderFsm.ActiveStateName + ", wolf " + S.wolfFsm.ActiveStateName
 			+ ", currentClearNum " + PlayerPrefs.GetInt("currentClearNum"));
@@ -98,12 +110,9 @@ public static class Program
 		Run(3f, () => S.controller.ActiveStateName == "level_end");
 	}
 
-	// The turn refused: play goes on forward until the clock runs out.
+	// Play goes on forward until the clock runs out.
 	static void TimeUp()
 	{
-		Say("turn refused: controller " + S.controller.ActiveStateName + ", joined " + FriendPig.GetJoinPigCount() + ", attackable " + Controller().IsAttackable());
-		S.controller.SendEvent("FINISHED"); // backward_check's actions are done
-		Say("controller " + S.controller.ActiveStateName);
 		Run(30f, () => Texts().Contains("ui_run_game_timeup"));
 		Say("5 s left: texts [" + Texts() + "], controller " + S.controller.ActiveStateName);
 		Run(30f, () => S.controller.ActiveStateName == "time_up");
@@ -147,6 +156,7 @@ public static class Program
 				go.SendMessage("OnTriggerEnter2D", S.wolf.collider2D);
 				Say("thrown pig " + thrownHits.Count + " hits the wolf: wolf HP gauge " + Gauge(S.wolfGauge) + ", wolf " + S.wolfFsm.ActiveStateName
 					+ ", pig " + pig.GetComponent<PlayMakerFSM>().ActiveStateName + ", herd " + FriendPig.GetJoinPigCount() + ", pig gauge " + Gauge(S.pigGauge));
+				pig.GetComponent<PlayMakerFSM>().SendEvent("FINISHED"); // attack's actions are done
 			}
 		}
 	}

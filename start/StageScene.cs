@@ -51,7 +51,7 @@ public static class StageScene
 		{
 			go.tag = "friend_pig";
 			Fsm(go, "stay", "stay TRIGGER_ENTER_LEADER_PIG join", "join DENY_JOIN run_left_without_join", "join COLLISION_ENTER_GROUND run_right",
-				"run_right BACKWARD run_left", "run_left START_THROW throw", "throw TRIGGER_ENTER_WOLF attack");
+				"run_right BACKWARD run_left", "run_left START_THROW throw", "throw TRIGGER_ENTER_WOLF attack", "attack FINISHED after_attack");
 			Add<FriendPig>(go, "setting", setting, "jumpForce", new Vector2(0, 300));
 			Add<BoxCollider2D>(go);
 			Add<PhysicsLock2D>(go);
@@ -69,7 +69,7 @@ public static class StageScene
 		controller = Fsm(Obj("game_controller", "GameController"), "setup",
 			"setup FINISHED start_drama", "start_drama FINISHED_DRAMA play_forward", "pig_jump FINISHED play_forward",
 			"play_forward SWIPE_BACK backward_check", "backward_check BACKWARD_START play_backward", "backward_check FINISHED play_forward",
-			"play_backward WOLF_DEAD wolf_dead_drama", "wolf_dead_drama FINISHED_DRAMA level_end",
+			"play_backward WOLF_DEAD wolf_dead_drama", "play_backward BACKWARD_FINISHED play_forward", "wolf_dead_drama FINISHED_DRAMA level_end",
 			"play_forward TIME_UP time_up", "time_up FINISHED time_up_drama", "time_up_drama FINISHED_DRAMA level_end");
 		Add<GameController>(controller.gameObject, "setting", setting, "stageIndex", 1, "clearDramaSecond", 2f, "startDelay", 0.5f);
 
@@ -83,7 +83,7 @@ public static class StageScene
 		Add<PauseManager>(Obj("pause_manager", "pause_manager"));
 
 		clock = Fsm(Obj("clock", "clock", Obj("clock_root")), "idle",
-			"idle START_TIMER begin", "begin FORWARD forward", "forward BACKWARD backward", "* RUN_END idle");
+			"idle START_TIMER begin", "begin FORWARD forward", "backward FORWARD forward", "forward BACKWARD backward", "* RUN_END idle");
 		Add<GameClock>(clock.gameObject, "restTime", 20);
 		Add<MonoBehaviourEx>(clock.gameObject);
 
@@ -101,7 +101,7 @@ public static class StageScene
 		Add<ColorAnimator>(pigs);
 		leader = Obj("leader_pig", "leader_pig", pigs, "LeaderPig");
 		Add<SkeletonAnimation>(Obj("sprite", parent: leader));
-		leaderFsm = Fsm(leader, "run_right", "run_right JUMP jump", "jump COLLISION_ENTER_GROUND run_right", "run_right BACKWARD run_left",
+		leaderFsm = Fsm(leader, "run_right", "run_right JUMP jump", "jump COLLISION_ENTER_GROUND run_right", "run_right BACKWARD run_left", "run_left FORWARD run_right",
 			"* WIN win", "* LOSE lose", "* TIME_UP timeup");
 		Add<LeaderPig>(leader, "jumpForce", new Vector2(0, 400), "maxJumpCount", 1, "forceJumperPrefab", forceJumper, "setting", setting, "specialAttack", specialAttack);
 		Add<Animator>(leader);
@@ -124,7 +124,7 @@ public static class StageScene
 			Add<Renderer>(child);
 			Add<SkeletonAnimation>(child);
 		}
-		wolfFsm = Fsm(wolf, "idle", "idle FORWARD run_right", "run_right BACKWARD backward", "* WOLF_DEAD dead", "* WIN win", "* LOSE lose");
+		wolfFsm = Fsm(wolf, "idle", "idle FORWARD run_right", "run_right BACKWARD backward", "backward FORWARD run_right", "* WOLF_DEAD dead", "* WIN win", "* LOSE lose");
 		var pattern = new WolfAttackPattern { gaugeRate = 0, attackDelay = 3, attackCount = 1 };
 		Add<Wolf>(wolf, "maxHp", 100, "damage", 10, "cryingTime", 0.3f, "setting", setting, "runPosition", new Vector2(-6, 0), "runMoveTime", 1f,
 			"pattern", new List<WolfAttackPattern> { pattern });

@@ -378,18 +378,20 @@ public class RunStageTests : RunStage
 	}
 
 	[Fact]
-	public void ClockWarnsOnceAndSendsTimeUpEachSecondPastTheEndWithTheHandAtOneTurn()
+	public void ClockHandTurnsByFractionsWarnsOnceAndSendsTimeUpEachSecondPastTheEndWithTheHandAtOneTurn()
 	{
 		PlayMakerFSM clock = null;
 		Scene(() =>
 		{
 			gc = Fsm(Obj("controller", "GameController"), "play_forward", "play_forward TIME_UP up1", "up1 TIME_UP up2");
 			Text("ui_run_game_timeup");
-			clock = Clock(6);
+			clock = Clock(7);
 		});
 		clock.SendEvent("START_TIMER");
 		clock.SendEvent("GO");
-		PlayerLoop.Run(6.5f);
+		PlayerLoop.Run(1.5f);
+		Assert.Equal(360 - 360f / 7, clock.transform.eulerAngles.z, 2);
+		PlayerLoop.Run(6f);
 		Assert.Equal("play_forward", gc.ActiveStateName);
 		PlayerLoop.Run(1f);
 		Assert.Equal("up1", gc.ActiveStateName);
