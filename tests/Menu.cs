@@ -39,9 +39,6 @@ public abstract class MenuTest : SceneTest
 		return go;
 	}
 
-	protected static SEManager Sound(params string[] clips) { return Add<SEManager>(Obj("se", "sound_manager"), "sounds", clips.Select(c => new AudioClip { name = c }).ToList()); }
-	protected static string Played(SEManager se) { return se.GetComponent<AudioSource>().clip.name; }
-
 	// The pause button is kept across scenes, as the UI root is; a pause manager is in each run.
 	protected static PauseButton PauseUi() { PauseButton b = null; Build(() => b = Add<PauseButton>(Ui("pause_button", "pause_button", Kept("ui")))); return b; }
 	protected static PauseManager Pauser() { return Add<PauseManager>(Obj("pause_manager", "pause_manager")); }

@@ -140,13 +140,6 @@ public abstract class RunStage : SceneTest
 			"details", new List<WolfAttackDetail> { detail }, "warningSignPrefab", PlayerLoop.Prefab(sign, s => Add<WarningSign>(s))));
 	}
 
-	protected static SEManager Sound()
-	{
-		return Add<SEManager>(Obj("se", "sound_manager"), "sounds", Clips.Select(n => new AudioClip { name = n }).ToList());
-	}
-
-	protected static string Played(SEManager se) { var clip = se.GetComponent<AudioSource>().clip; return clip == null ? null : clip.name; }
-
 	protected static void Text(params string[] names)
 	{
 		Add<TextDrama>(Obj("text", "text_drama"), "textPrefab", names.Select(n => PlayerLoop.Prefab(n)).ToArray());

@@ -88,7 +88,7 @@ public class RunStageTests : RunStage
 			Herd();
 			Add<Spawner>(spawn, "pigPrefab", pigPrefab);
 			Leader();
-			se = Sound();
+			se = Sound(Clips);
 			golden = Add<GoldenPig>(Obj("golden"), "effectPrefab", PlayerLoop.Prefab("effect"));
 		});
 		Join(1);
@@ -109,7 +109,7 @@ public class RunStageTests : RunStage
 		Scene(() =>
 		{
 			Herd();
-			se = Sound();
+			se = Sound(Clips);
 			Leader("maxJumpCount", 2, "jumpForce", new Vector2(0, 500), "forceJumperPrefab", PlayerLoop.Prefab("jumper", go =>
 			{
 				go.layer = LayerMask.NameToLayer("ForceJumper");
@@ -181,7 +181,7 @@ public class RunStageTests : RunStage
 			Leader("specialAttack", PlayerLoop.Prefab("special_attack", go => { Add<BoxCollider2D>(go); Add<SpecialAttack>(go); }));
 			Wolf(1000);
 			Splines();
-			se = Sound();
+			se = Sound(Clips);
 		});
 		var herd = Join(3);
 		PlayMakerFSM.BroadcastEvent("TURN");
@@ -216,7 +216,7 @@ public class RunStageTests : RunStage
 			PlayerLoop.Set(Ctrl("play_forward", "play_forward WOLF_DEAD wolf_dead_drama", "wolf_dead_drama FINISHED_DRAMA level_end"), "clearDramaSecond", 1f);
 			Herd();
 			Leader();
-			se = Sound();
+			se = Sound(Clips);
 			Text("ui_run_game_clear");
 			clock = Fsm(Obj("clock", "clock"), "forward", "* RUN_END idle");
 			Wolf(10, Pattern(0, 2));
@@ -261,7 +261,7 @@ public class RunStageTests : RunStage
 			PlayerLoop.Set(wolf.GetComponent<Wolf>(), "biteDramaWolf", PlayerLoop.Prefab("drama_wolf", go => Add<GameOverWolf>(go)));
 			Add<PauseManager>(Obj("pause", "pause_manager"));
 			clock = Fsm(Obj("clock", "clock"), "forward", "* RUN_END idle");
-			se = Sound();
+			se = Sound(Clips);
 			Splines();
 			Text("ui_run_game_over");
 		});
@@ -507,7 +507,7 @@ public class RunStageTests : RunStage
 	{
 		Scene(() =>
 		{
-			Sound();
+			Sound(Clips);
 			Leader("maxJumpCount", 1, "forceJumperPrefab", PlayerLoop.Prefab("jumper", go => go.tag = "jumper"));
 		});
 		var fsm = FsmOf(leader.transform);

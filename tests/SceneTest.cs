@@ -21,4 +21,8 @@ public abstract class SceneTest : IDisposable
 	}
 
 	protected static bool Logged(string text) { return PlayerLoop.Log.Any(l => l.Contains(text)); }
+
+	// The sound manager with its clips, and the clip it played last.
+	protected static SEManager Sound(params string[] clips) { return Add<SEManager>(Obj("se", "sound_manager"), "sounds", clips.Select(c => new AudioClip { name = c }).ToList()); }
+	protected static string Played(SEManager se) { var clip = se.GetComponent<AudioSource>().clip; return clip == null ? null : clip.name; }
 }
