@@ -26,7 +26,7 @@ public class PlatformCreator : MonoBehaviourEx
 		p.SetSize(size);
 		// A reused platform keeps its pieces and does not run Start again, so it is refreshed here.
 		// A new one has no pieces yet; its own Start builds them at this size.
-		if (_HasPieces(platform))
+		if (platform.childCount > 0)
 		{
 			p.OnSpawn();
 		}
@@ -40,14 +40,5 @@ public class PlatformCreator : MonoBehaviourEx
 		}
 		PoolManager.Pools[POOL_NAME].Despawn(platform);
 		platform = null;
-	}
-
-	bool _HasPieces(Transform target)
-	{
-		foreach (Transform child in target)
-		{
-			return true;
-		}
-		return false;
 	}
 }
