@@ -165,13 +165,14 @@ public class EndlessWolf:WolfBase
         int gaugeRate = (int)((float)(FriendPig.GetJoinPigCount() * 100) / (float)setting.maxCountFriendPig);
         int minRate = 0;
         
-        // Only patterns of the current grade are considered, and the last one that qualifies wins.
-        // If none match, currentPattern keeps its previous value.
+        // Only patterns of the current grade whose gaugeRate is at most that percentage qualify,
+        // and the highest gaugeRate wins (the last of equal ones). If none match, currentPattern
+        // keeps its previous value.
         foreach (EndlessWolfAttackPattern pattern in this.pattern) {
             Debug.Log("current grade"+currentGrade);
             if (pattern.grade != currentGrade) continue;
             
-            if (gaugeRate <= pattern.gaugeRate || minRate <=pattern.gaugeRate)
+            if (gaugeRate >= pattern.gaugeRate && minRate <=pattern.gaugeRate)
             {
                 currentPattern = pattern;
                 minRate = pattern.gaugeRate;

@@ -53,6 +53,7 @@ public class FriendPig : MonoBehaviourEx
 		isBite = false;
 		isJoined = false;
 		isThrown = false;
+		prevJumper = null;
 		rigidbody2D.gravityScale = 0f;
 		rigidbody2D.velocity = Vector2.zero;
 		gameObject.layer = LayerMask.NameToLayer("FriendPigStay");

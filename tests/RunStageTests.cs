@@ -543,8 +543,8 @@ public class RunStageTests : RunStage
 
 	[Theory]
 	[InlineData(0, "sign0")]
-	[InlineData(1, "sign50")]
-	[InlineData(2, "sign80")]
+	[InlineData(2, "sign50")]
+	[InlineData(3, "sign80")]
 	public void EndlessWolfPicksAPatternOfItsGradeByTheJoinedShare(int joined, string sign)
 	{
 		Scene(() =>
@@ -552,7 +552,7 @@ public class RunStageTests : RunStage
 			Ctrl("play_forward");
 			Herd();
 			Leader();
-			Wolf<EndlessWolf>(100, "", "pattern", new List<EndlessWolfAttackPattern> { Endless(1, 80), Endless(1, 50), Endless(1, 0), Endless(2, 100) });
+			Wolf<EndlessWolf>(100, "", "pattern", new List<EndlessWolfAttackPattern> { Endless(1, 50), Endless(1, 0), Endless(1, 80), Endless(2, 100) });
 		});
 		Join(joined);
 		FsmOf(wolf.transform).SetState("run_right");
